@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using TeltaNix.CrossPlatformInput;
-using TeltaNix.Logic;
 using TeltaNix.UI;
 using TeltaNix.Utils;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TeltaNix
+namespace TeltaNix.Extensions
 {
     public static class Vector2Extensions
     {

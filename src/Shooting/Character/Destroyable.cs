@@ -55,9 +55,9 @@ namespace TeltaNix.Shooting.Character
 
         protected virtual void LateUpdate()
         {
-            if (healthBar != null && Camera.main != null)
+            if (healthBar != null && UnityEngine.Camera.main != null)
             {
-                healthBar.transform.rotation = Camera.main.transform.rotation;
+                healthBar.transform.rotation = UnityEngine.Camera.main.transform.rotation;
             }
         }
 

@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: UnityEngine.Rigidbody, moved by its velocity (no gravity).
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public bool isKinematic { get; set; }
+        public float mass { get; set; } = 1f;
+
+        public void MovePosition(Vector3 position) => transform.position = position;
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+
+        /// <summary>
+        /// A kick of the velocity away from the explosion point (lowered by upwardsModifier).
+        /// </summary>
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+        {
+            Vector3 dir = (transform.position - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
+            float amount = mode == ForceMode.Impulse ? explosionForce / mass
+                : mode == ForceMode.VelocityChange ? explosionForce
+                : mode == ForceMode.Force ? explosionForce * Time.deltaTime / mass
+                : explosionForce * Time.deltaTime;
+            velocity += dir * amount;
+        }
+    }
+
+    public enum ForceMode
+    {
+        Force = 0,
+        Acceleration = 5,
+        Impulse = 1,
+        VelocityChange = 2
+    }
+}

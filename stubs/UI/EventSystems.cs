@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems, the drag handler interfaces and the pointer data.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+    }
+}
