@@ -109,11 +109,11 @@ namespace TeltaNix.UI
                     currentCategory = category;
                     var progress = category.progress;
                     var length = progress.Length;
-                    // Example: 12 ratings with 4 per page gives page 3; when itemCount is a
-                    // multiple of itemPerPage the page is stepped back one, so a full progress
-                    // string still lands on the last real page.
+                    // Example: 12 ratings with 4 per page gives page 3, past the last page, so
+                    // it is stepped back one and a full progress string still lands on the last
+                    // real page.
                     var index = length / category.itemPerPage;
-                    if(index > 0 && category.itemCount % category.itemPerPage == 0)
+                    if(index > 0 && index * category.itemPerPage >= category.itemCount)
                     {
                         index--;
                     }
