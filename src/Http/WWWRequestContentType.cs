@@ -1,0 +1,7 @@
+namespace TeltaNix.Http
+{
+    public enum WWWRequestContentType
+    {
+        Text
+    }
+}

@@ -1,0 +1,11 @@
+namespace TeltaNix.Shooting.Character
+{
+    public enum CharacterState
+    {
+        None,
+        Idle,
+        Reloading,
+        Firing,
+        Dead
+    }
+}

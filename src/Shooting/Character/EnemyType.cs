@@ -1,0 +1,9 @@
+namespace TeltaNix.Shooting.Character
+{
+    public enum EnemyType
+    {
+        Enemy,
+        Vehicle,
+        Tank
+    }
+}

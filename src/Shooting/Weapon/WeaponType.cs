@@ -1,0 +1,8 @@
+namespace TeltaNix.Shooting.Weapon
+{
+    public enum WeaponType
+    {
+        Gun,
+        Turret
+    }
+}

@@ -1,0 +1,8 @@
+namespace TeltaNix.Window
+{
+    public enum ResponseCode
+    {
+        YES,
+        NO
+    }
+}
