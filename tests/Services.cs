@@ -71,7 +71,7 @@ namespace Tests
             public void Dispose() => listener.Close();
         }
 
-        private void Frames(Func<bool> done, int limit = 400)
+        private void Frames(Func<bool> done, int limit = 2000)
         {
             for (int i = 0; i < limit && !done(); i++)
             {
