@@ -166,13 +166,18 @@ namespace Example
             var go = Make.Obj(name, holder.transform, Vector3.zero, new Vector3(0, 180, 0));
             go.tag = "Enemy";
             go.AddComponent<SphereCollider>().radius = radius;
-            Make.Obj("Model", go.transform).AddComponent<Animator>();
+            var model = Make.Obj("Model", go.transform);
+            model.AddComponent<Animator>();
+            model.AddComponent<MeshRenderer>();
             var fire = Make.Obj("FirePoint", go.transform, new Vector3(0, 0, radius + 0.5f));
             var source = go.AddComponent<AudioSource>();
 
             var destroyable = go.AddComponent<Destroyable>();
             destroyable.health = health;
             destroyable.audioSource = source;
+            destroyable.hitEffect = Make.Obj("Spark", holder.transform).transform;
+            // Vehicles and tanks blow apart; soldiers sink.
+            destroyable.explodeWhenDeath = name != "Enemy";
             go.AddComponent<NavMeshAgent>();
             go.AddComponent<bl_MiniMapItem>();
 
