@@ -25,9 +25,7 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public float radius { get; set; } = 0.5f;
-        public Vector3 center { get; set; }
 
         internal override float Radius => radius;
-        internal override Vector3 Center => transform.position + transform.rotation * center;
     }
 }

@@ -4,18 +4,13 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public ContactPoint[] contacts { get; internal set; }
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public struct Ray
@@ -37,9 +32,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Transform transform => collider?.transform;
+        internal float distance;
     }
 }

@@ -32,8 +32,6 @@ namespace UnityEngine
             return list;
         }
 
-        internal static bool Has(Component c, string name) => Find(c.GetType(), name).Count > 0;
-
         /// <summary>
         /// Calls the message on a MonoBehaviour; an exception is logged, as the engine does.
         /// Returns whether a method was found. Result holds what the method returned.

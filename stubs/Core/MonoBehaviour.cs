@@ -19,7 +19,6 @@ namespace UnityEngine
             return Scheduler.Start(this, routine);
         }
 
-        public void StopAllCoroutines() => Scheduler.StopAll(this);
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time);
         public void CancelInvoke() => Scheduler.CancelInvoke(this);
     }

@@ -63,7 +63,7 @@ namespace UnityEngine
                 if (t <= maxDistance && (!found || t < hitInfo.distance))
                 {
                     Vector3 p = ray.GetPoint(t);
-                    hitInfo = new RaycastHit { point = p, distance = t, collider = c, normal = (p - c.Center).normalized };
+                    hitInfo = new RaycastHit { point = p, distance = t };
                     found = true;
                 }
             }
@@ -126,8 +126,8 @@ namespace UnityEngine
                 Vector3 pa = Vector3.Lerp(from[i], to[i], t), pb = Vector3.Lerp(from[j], to[j], t);
                 Collider a = colliders[i], b = colliders[j];
                 Vector3 point = pa + (pb - pa) * (a.Radius / (a.Radius + b.Radius));
-                Send(a, b, point, (pa - pb).normalized);
-                Send(b, a, point, (pb - pa).normalized);
+                Send(a, b, point);
+                Send(b, a, point);
             }
         }
 
@@ -151,7 +151,7 @@ namespace UnityEngine
             return t <= 1f;
         }
 
-        private static void Send(Collider self, Collider other, Vector3 point, Vector3 normal)
+        private static void Send(Collider self, Collider other, Vector3 point)
         {
             if (self.destroyed || !self.gameObject.activeInHierarchy)
             {
@@ -160,7 +160,7 @@ namespace UnityEngine
             Collision collision = new Collision
             {
                 collider = other,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = point } }
             };
             foreach (Component c in self.gameObject.components.ToArray())
             {

@@ -5,30 +5,23 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
 
         public void MovePosition(Vector3 position) => transform.position = position;
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         /// <summary>
-        /// A kick of the velocity away from the explosion point (lowered by upwardsModifier).
+        /// A kick of the velocity away from the explosion point (lowered by upwardsModifier), as an
+        /// impulse on a unit mass.
         /// </summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
             Vector3 dir = (transform.position - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
-            float amount = mode == ForceMode.Impulse ? explosionForce / mass
-                : mode == ForceMode.VelocityChange ? explosionForce
-                : mode == ForceMode.Force ? explosionForce * Time.deltaTime / mass
-                : explosionForce * Time.deltaTime;
-            velocity += dir * amount;
+            velocity += dir * explosionForce;
         }
     }
 
     public enum ForceMode
     {
-        Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 }

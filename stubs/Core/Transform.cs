@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
         internal Transform root => parentField == null ? this : parentField.root;
-        public int childCount => children.Count;
 
         public Vector3 position
         {
@@ -68,21 +67,6 @@ namespace UnityEngine
             }
         }
 
-        public Transform GetChild(int index) => children[index];
-
-        /// <summary>
-        /// The child of that name, or a path of names separated by '/'.
-        /// </summary>
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                t = t?.children.Find(c => c.name == part);
-            }
-            return t;
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Mul(localScale, point);
@@ -96,7 +80,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 TransformVector(Vector3 vector) => TransformPoint(vector) - position;
         public Vector3 InverseTransformVector(Vector3 vector) => InverseTransformPoint(position + vector);
 
         public void LookAt(Transform target) => LookAt(target.position);

@@ -19,38 +19,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        // Added from code at run time: Instantiate does not copy them, as in the engine.
-        [NonSerialized]
-        private List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
-        /// <summary>
-        /// Removes the listeners added from code; the persistent ones stay.
-        /// </summary>
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
-        /// <summary>
-        /// Calls the persistent listeners, then those added from code.
-        /// </summary>
         public void Invoke()
         {
             foreach (UnityAction call in persistentCalls.ToArray())
-            {
-                call();
-            }
-            foreach (UnityAction call in calls.ToArray())
             {
                 call();
             }

@@ -6,11 +6,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)

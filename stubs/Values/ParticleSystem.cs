@@ -1,18 +1,14 @@
-// Stand-in for the Unity engine: UnityEngine.ParticleSystem; nothing is emitted, it keeps whether it plays.
+// Stand-in for the Unity engine: UnityEngine.ParticleSystem; nothing is emitted.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 }

@@ -34,12 +34,6 @@ namespace UnityEngine
         [SerializeField]
         private Vector3[] m_Positions = { Vector3.zero, Vector3.forward };
 
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { System.Array.Resize(ref m_Positions, value); }
-        }
-
         public Vector3 GetPosition(int index) => m_Positions[index];
 
         public void SetPosition(int index, Vector3 position)
