@@ -106,6 +106,11 @@ namespace Tests
             var screen = Screen();
             Assert.Contains("Bullets \"10\"", screen);
             Assert.Contains("TotalBullets \"49\"", screen);
+
+            // Without an aiming line the player still turns while aiming.
+            One<PlayerController>().aimingLine = null;
+            Cmd("axis ShootVertical 0", "axis ShootHorizontal 1", "press Shoot", "wait 0.1");
+            Assert.Equal(90f, Player.transform.eulerAngles.y, 1);
             NoErrors();
         }
 

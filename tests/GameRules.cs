@@ -166,6 +166,43 @@ namespace Tests
         }
 
         [Fact]
+        public void AStageStartsForAPlayerWithoutHealth()
+        {
+            Menu();
+            Object.Destroy(Prefabs.Soldier.GetComponent<PlayerHealth>());
+            Stage();
+            Assert.True(One<EnemySpawner>().enabled);
+            Assert.Equal(200, Tagged("Base").health);
+            NoErrors();
+        }
+
+        [Fact]
+        public void TurretKicksAwayFromItsTarget()
+        {
+            Stage();
+            var prefabTurret = Obj("Turret").transform;
+            prefabTurret.SetParent(Prefabs.Tank.transform, false);
+            Prefabs.Tank.turretTransform = prefabTurret;
+            Prefabs.Tank.targetTransform = Obj("Target").transform;
+            Prefabs.Tank.m_FireRecoilCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+            var spawner = One<EnemySpawner>();
+            spawner.spawnDelay = 0;
+            spawner.Setup(0, 0, 1, 0);
+            EngineHost.Run(1);
+            var tank = Enemies.Single().transform;
+            var turret = tank.GetComponent<EnemyController>().turretTransform;
+            // The second shot, once the tank has stopped turning.
+            for (int i = 0; i < 1000 && turret.localPosition == Vector3.zero; i++)
+            {
+                EngineHost.Frame();
+            }
+            var kick = turret.position - tank.position;
+            var player = Tagged("Player").transform.position - tank.position;
+            Assert.True(kick.magnitude > 0.1f);
+            Assert.True(Vector3.Dot(kick, player) < 0);
+        }
+
+        [Fact]
         public void EmptyMagazineReloadsItselfAndReloadingHoldsFire()
         {
             Stage();

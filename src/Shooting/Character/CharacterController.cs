@@ -327,7 +327,7 @@ namespace TeltaNix.Shooting.Character
                 // local space. The recoil pushes the turret away from what it aims at.
                 Vector3 normalPos = transform.InverseTransformVector(
                     (turretTransform.position - targetTransform.position).normalized);
-                recoilDirection = new Vector2(-normalPos.x, -normalPos.z);
+                recoilDirection = new Vector2(normalPos.x, normalPos.z);
                 // Each shot restarts the recoil at full strength.
                 m_RecoilTime = 1f;
             }

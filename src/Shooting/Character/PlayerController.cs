@@ -117,9 +117,10 @@ namespace TeltaNix.Shooting.Character
             if (stickTimer > 0)
             {
                 stickTimer -= Time.deltaTime;
-                if (stickTimer <= 0)
+                if (stickTimer <= 0 && !isReloading)
                 {
-                    // The state returns to Idle once the post-shot window runs out.
+                    // The state returns to Idle once the post-shot window runs out, unless a
+                    // reload is pending; ReloadEnded returns it then.
                     UpdateState(CharacterState.Idle);
                 }
             }
@@ -307,23 +308,27 @@ namespace TeltaNix.Shooting.Character
                 return;
             }
 
-            RaycastHit hit;
-            Ray r = new Ray();
-            r.origin = aimingLine.transform.position;
-            r.direction = aimingLine.transform.forward;
+            // Without an aiming line only the turning below runs.
+            if (aimingLine != null)
+            {
+                RaycastHit hit;
+                Ray r = new Ray();
+                r.origin = aimingLine.transform.position;
+                r.direction = aimingLine.transform.forward;
 
-            if (Physics.Raycast(r, out hit, currentWeapon.weapon.aimLength))
-            {
-                Vector3 p = aimingLine.GetPosition(1);
-                // Keeps the end point's x and y and sets z to the player's distance from the hit.
-                // Red means something is within aimLength.
-                aimingLine.SetPosition(1, new Vector3(p.x, p.y, (hit.point - transform.position).magnitude));
-                aimingLine.material.color = Color.red;
-            }
-            else
-            {
-                aimingLine.SetPosition(1, new Vector3(0, 0, currentWeapon.weapon.aimLength));
-                aimingLine.material.color = Color.yellow;
+                if (Physics.Raycast(r, out hit, currentWeapon.weapon.aimLength))
+                {
+                    Vector3 p = aimingLine.GetPosition(1);
+                    // Keeps the end point's x and y and sets z to the player's distance from the hit.
+                    // Red means something is within aimLength.
+                    aimingLine.SetPosition(1, new Vector3(p.x, p.y, (hit.point - transform.position).magnitude));
+                    aimingLine.material.color = Color.red;
+                }
+                else
+                {
+                    aimingLine.SetPosition(1, new Vector3(0, 0, currentWeapon.weapon.aimLength));
+                    aimingLine.material.color = Color.yellow;
+                }
             }
 
             // Rotate player towards aiming pointer

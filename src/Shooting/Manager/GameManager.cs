@@ -195,7 +195,10 @@ namespace TeltaNix.Shooting.Manager
                 if (instance != null)
                 {
                     playerHealth = instance.GetComponent<Destroyable>();
-                    playerHealth.SetHealth(playerHealth.health);
+                    if (playerHealth != null)
+                    {
+                        playerHealth.SetHealth(playerHealth.health);
+                    }
                     instance.transform.position = new Vector3(82f, 0f, -40f);
                     if (minimap != null)
                     {
@@ -218,8 +221,11 @@ namespace TeltaNix.Shooting.Manager
             if (baseObject != null)
             {
                 baseHealth = baseObject.GetComponent<Destroyable>();
-                // The base gets twice the player's health.
-                baseHealth.SetHealth(playerHealth.health * 2);
+                // The base gets twice the player's health; without one it keeps its own.
+                if (playerHealth != null)
+                {
+                    baseHealth.SetHealth(playerHealth.health * 2);
+                }
             }
 
             if (spawner != null)

@@ -48,9 +48,9 @@ namespace TeltaNix.Shooting.Manager
 				return;
 			}
 
-			// currentWeapon starts null, so the first ready frame always applies the selected
-			// weapon. After that, only a change of selection does.
-			if (WeaponLibrary.IsInstanceExists && !WeaponLibrary.instance.currentWeapon.Equals(currentWeapon))
+			// currentWeapon starts null, so the first ready frame with a selected weapon applies
+			// it. After that, only a change of selection does.
+			if (WeaponLibrary.IsInstanceExists && WeaponLibrary.instance.currentWeapon != null && !WeaponLibrary.instance.currentWeapon.Equals(currentWeapon))
 			{
 				currentWeapon = WeaponLibrary.instance.currentWeapon;
 
