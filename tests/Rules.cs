@@ -185,12 +185,10 @@ namespace Tests
             Assert.Equal(new[] { "in" }, calls);
             Assert.Equal(1f, group.alpha);
 
-            fader.FadeOut(0.5f, () => { calls.Add("out"); fader.FadeIn(0.1f, () => calls.Add("in from out")); });
-            EngineHost.Run(0.6f);
-            Assert.Equal(new[] { "in", "out" }, calls);
-            Assert.False(go.activeSelf);
-            fader.FadeIn(0.2f);
-            EngineHost.Run(0.3f);
+            fader.FadeOut(0.5f, () => { calls.Add("out " + go.activeSelf); fader.FadeIn(0.1f, () => calls.Add("in from out")); });
+            EngineHost.Run(0.8f);
+            Assert.Equal(new[] { "in", "out False", "in from out" }, calls);
+            Assert.Equal(1f, group.alpha);
             fader.FadeOut(0.2f, null, false);
             EngineHost.Run(0.3f);
             Assert.True(go.activeSelf);

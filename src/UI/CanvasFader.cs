@@ -74,14 +74,14 @@ namespace TeltaNix.UI
 
         protected virtual void OnComplete()
         {
-            // isFading is still true here, so a fade started from the callback is ignored.
-            if (callback != null)
-            {
-                callback();
-            }
-
+            // Cleared before the callback runs, so a fade started from the callback goes ahead.
+            System.Action done = callback;
             callback = null;
             isFading = false;
+            if (done != null)
+            {
+                done();
+            }
         }
     }
 }
