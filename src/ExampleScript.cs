@@ -21,7 +21,7 @@ public class ExampleScript : MonoBehaviour
     private void Start()
     {
         int[] random = new int[count];
-        for (int i = 0; i < 1000; i++)
+        for (int i = 0; count > 0 && i < 1000; i++)
         {
             int index = RandomEnemy(count, seed);
             // seed must be between 0 and count-1 for the resulting histogram to centre on that

@@ -108,6 +108,7 @@ namespace TeltaNix.Http
                     request.response.OnWWWResponse(request, null);
                 }
             }
+            www.Dispose();
             requesting = false;
         }
 

@@ -92,50 +92,62 @@ namespace TeltaNix.Utils
 
             string filePath = Path.Combine(readRequest.parentPath, readRequest.fileName);
 
-            // Paths with a scheme go through WWW, which is needed for things like streaming assets
-            // on some platforms; others use File I/O.
-            if (filePath.Contains("://"))
+            // Removed after the response returns, or after a read or the response throws, so
+            // the queue always moves on.
+            try
             {
-                WWW w = new WWW(filePath);
-
-                yield return w;
-
-                if(readRequest.response != null)
+                // Paths with a scheme go through WWW, which is needed for things like streaming assets
+                // on some platforms; others use File I/O.
+                if (filePath.Contains("://"))
                 {
-                    if(readRequest.type == typeof(string))
+                    WWW w = new WWW(filePath);
+
+                    yield return w;
+
+                    if (w.error != null)
                     {
-                        readRequest.response.OnFileRead(w.text);
+                        // A failed download, like a missing file, logs an error and never calls the
+                        // response.
+                        Debug.LogError("Cannot find file [" + filePath + "] " + w.error);
                     }
-                    else if(readRequest.type == typeof(byte[]))
+                    else if(readRequest.response != null)
                     {
-                        readRequest.response.OnFileRead(w.bytes);
+                        if(readRequest.type == typeof(string))
+                        {
+                            readRequest.response.OnFileRead(w.text);
+                        }
+                        else if(readRequest.type == typeof(byte[]))
+                        {
+                            readRequest.response.OnFileRead(w.bytes);
+                        }
+                    }
+                    w.Dispose();
+                }
+                else if(File.Exists(filePath))
+                {
+                    if(readRequest.response != null)
+                    {
+                        if (readRequest.type == typeof(string))
+                        {
+                            readRequest.response.OnFileRead(File.ReadAllText(filePath));
+                        }
+                        else if (readRequest.type == typeof(byte[]))
+                        {
+                            readRequest.response.OnFileRead(File.ReadAllBytes(filePath));
+                        }
                     }
                 }
-            }
-            else if(File.Exists(filePath))
-            {
-                if(readRequest.response != null)
+                else
                 {
-                    if (readRequest.type == typeof(string))
-                    {
-                        readRequest.response.OnFileRead(File.ReadAllText(filePath));
-                    }
-                    else if (readRequest.type == typeof(byte[]))
-                    {
-                        readRequest.response.OnFileRead(File.ReadAllBytes(filePath));
-                    }
+                    // A missing file logs an error and never calls the response.
+                    Debug.LogError("Cannot find file [" + filePath + "]");
                 }
             }
-            else
+            finally
             {
-                // A missing file logs an error and never calls the response.
-                Debug.LogError("Cannot find file [" + filePath + "]");
+                RemoveRequest(readRequest);
+                requesting = false;
             }
-
-            // Removed only after the response returns, so an exception in OnFileRead leaves
-            // requesting true and stops the queue.
-            RemoveRequest(readRequest);
-            requesting = false;
         }
 
         private void RemoveRequest(FileReadRequest readRequest)
