@@ -284,7 +284,7 @@ namespace TeltaNix.UI
             // the existing slides are kept.
             LoadPrevAndNextSlide();
 
-            targetPosition = (float)(-current) * new Vector3(slideWidth, 0, 0);
+            targetPosition = -current * new Vector3(slideWidth, 0, 0);
             effected = false;
             docking = true;
 

@@ -38,7 +38,7 @@ namespace TeltaNix.UI
                     break;
                 }
 
-                var collectionButton = Instantiate(buttonPrefab, transform) as ListButton;
+                var collectionButton = Instantiate(buttonPrefab, transform);
 
                 collectionButton.transform.localScale = Vector3.one;
 

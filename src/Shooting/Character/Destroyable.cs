@@ -166,9 +166,9 @@ namespace TeltaNix.Shooting.Character
                 // Random.Range excludes its upper bound, so the index stays valid.
                 if (itemDrops.Length > 0 && Random.value < dropChance)
                 {
-                    Transform itemDrop = Instantiate(itemDrops[Mathf.FloorToInt(Random.Range(0, itemDrops.Length))],
+                    Transform itemDrop = Instantiate(itemDrops[Random.Range(0, itemDrops.Length)],
                         transform.position + Vector3.up * dropOffset, transform.rotation);
-                    itemDrop.gameObject.gameObject.SetActive(true);
+                    itemDrop.gameObject.SetActive(true);
                 }
                 bl_MiniMapItem mapItem = GetComponent<bl_MiniMapItem>();
                 if (mapItem != null)

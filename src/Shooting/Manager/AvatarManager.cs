@@ -30,7 +30,7 @@ namespace TeltaNix.Shooting.Manager
 
                 currentCharacter = CharacterLibrary.instance.currentCharacter;
 
-                PoseManager pose = Instantiate(currentCharacter.playerPrefab) as PoseManager;
+                PoseManager pose = Instantiate(currentCharacter.playerPrefab);
                 if (pose != null)
                 {
                     pose.transform.SetParent(transform);

@@ -139,12 +139,12 @@ namespace TeltaNix.Shooting.Manager
 
         private EnemyController SpawnEnemyAtPostion(EnemyStruct enemyStruct, Transform point)
         {
-            EnemyController newEnemy = Instantiate(enemyStruct.enemyPrefab) as EnemyController;
+            EnemyController newEnemy = Instantiate(enemyStruct.enemyPrefab);
             if (newEnemy != null)
             {
                 newEnemy.transform.position = point.transform.position;
                 newEnemy.Setup(this, enemyStruct.enemyAI, enemyStruct.enemyFactor);
-                // The alive count and the timer change only when the prefab is an EnemyController.
+                // The alive count and the timer change only when an enemy was made.
                 currentEnemyCount++;
                 // The next spawn waits spawnInterval plus or minus 10%, e.g. 2 s gives 1.8 to 2.2
                 // s.
