@@ -348,26 +348,24 @@ namespace TeltaNix.Shooting.Character
             Vector3 horizontalToTarget = horizontalTargetPosition - firePosition;
             float horizontalDistance = horizontalToTarget.magnitude;
 
-            float syntheticLaunchAngle = launchAngle;
-            float syntheticGravity = Mathf.Abs(Physics.gravity.y);
-            syntheticGravity *= 1f;
+            float gravity = Mathf.Abs(Physics.gravity.y);
 
             // Positive when firing from above the target. This enlarges the denominator below and
             // lowers the required speed.
             float verticalOffset = firePosition.y - targetFirePosition.y;
 
             //Calculation for velocity, more importantly horizontalVelocity based on spawn and target locations
-            float radianSyntheticLaunchAngle = Mathf.Deg2Rad * syntheticLaunchAngle;
+            float radianLaunchAngle = Mathf.Deg2Rad * launchAngle;
 
 
-            float invAngleCos = Mathf.Cos(radianSyntheticLaunchAngle);
+            float invAngleCos = Mathf.Cos(radianLaunchAngle);
 
             // Guards against division by zero at a 90 degree angle.
             invAngleCos = (invAngleCos == 0) ? 0.0001f : invAngleCos;
 
-            float mod1 = horizontalDistance * Mathf.Sqrt(syntheticGravity) * Mathf.Sqrt(1 / invAngleCos);
+            float mod1 = horizontalDistance * Mathf.Sqrt(gravity) * Mathf.Sqrt(1 / invAngleCos);
 
-            float mod2_sqrt = Mathf.Sqrt(2 * horizontalDistance * Mathf.Sin(radianSyntheticLaunchAngle) + 2 * verticalOffset * invAngleCos);
+            float mod2_sqrt = Mathf.Sqrt(2 * horizontalDistance * Mathf.Sin(radianLaunchAngle) + 2 * verticalOffset * invAngleCos);
             mod2_sqrt = mod2_sqrt == 0 ? 0.0001f : mod2_sqrt;
 
             float singleVelocity = mod1 / mod2_sqrt;
@@ -379,7 +377,7 @@ namespace TeltaNix.Shooting.Character
             // Tilts the horizontal direction by launchAngle around the horizontal axis
             // perpendicular to it.
             Vector3 RotationVec = Vector3.Cross(horizontalDirection, Vector3.up);
-            Quaternion angled2 = Quaternion.AngleAxis(syntheticLaunchAngle, RotationVec);
+            Quaternion angled2 = Quaternion.AngleAxis(launchAngle, RotationVec);
             horizontalDirection = angled2 * horizontalDirection.normalized;
             horizontalDirection *= singleVelocity;
             return horizontalDirection;

@@ -351,8 +351,7 @@ namespace TeltaNix.Shooting.Manager
                 enemyStruct.enemyWeapon = weapons[weaponIndex2];
             }
             // enemyFactor steps once every stageList.Length / 5 stages, with 5 as the count.
-            int enemyFactor = Tools.GaussRandom(stage / (stageList.Length / 5), 5, 2.5f);
-            enemyStruct.enemyFactor = enemyFactor;
+            enemyStruct.enemyFactor = Tools.GaussRandom(stage / (stageList.Length / 5), 5, 2.5f);
 
             return enemyStruct;
         }
