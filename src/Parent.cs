@@ -45,7 +45,7 @@ public class Parent : MonoBehaviour
         fader.FadeIn(2, CloseIntro);
     }
 
-    private IEnumerator Func2(string message)
+    private IEnumerator FadeOutAfterWait(string message)
     {
         Debug.Log(message);
         yield return new WaitForSeconds(2);
@@ -58,6 +58,6 @@ public class Parent : MonoBehaviour
     private void CloseIntro()
     {
         Debug.Log("CloseIntro start...");
-        StartCoroutine(Func2(string.Empty));
+        StartCoroutine(FadeOutAfterWait(string.Empty));
     }
 }

@@ -10,7 +10,7 @@ namespace TeltaNix.Utils
         /// </summary>
         public static int GaussRandom(int position, int total, float radix = 2.5f)
         {
-            var coversions = new int[total];
+            var segments = new int[total];
 
             int sum = 0;
 
@@ -22,14 +22,14 @@ namespace TeltaNix.Utils
                 // giving cumulative bounds 6, 21, 27.
                 var count = total - Mathf.Abs(i - position);
                 sum += (int)Mathf.Pow(radix, count);
-                coversions[i] = sum;
+                segments[i] = sum;
             }
 
-            var rv = UnityEngine.Random.Range(0, sum);
+            var pick = UnityEngine.Random.Range(0, sum);
 
             for (int i = 0; i < total; i++)
             {
-                if(rv < coversions[i])
+                if(pick < segments[i])
                 {
                     return i;
                 }

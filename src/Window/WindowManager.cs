@@ -49,14 +49,14 @@ namespace TeltaNix.Window
         }
 
         /// <summary>
-        /// Despite the parameter names, these strings are shown as given and not localized.
+        /// These strings are shown as given and not localized.
         /// </summary>
-        public void Initialize(int windowId, IWindowResponse responser, string textKey, string confirmKey, string cancelKey
+        public void Initialize(int windowId, IWindowResponse responser, string text, string confirm, string cancel
             , bool confirmActive = true, bool cancelActive = true, bool tapActive = false, bool closeActive = false)
         {
             if(customWindowController != null)
             {
-                customWindowController.Initialize(windowId, responser, textKey, confirmKey, cancelKey, confirmActive, cancelActive, tapActive, closeActive);
+                customWindowController.Initialize(windowId, responser, text, confirm, cancel, confirmActive, cancelActive, tapActive, closeActive);
             }
             else
             {

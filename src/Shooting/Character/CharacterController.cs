@@ -31,7 +31,7 @@ namespace TeltaNix.Shooting.Character
 
         protected Destroyable health;
         protected Animator animator;
-        protected WeaponSwitcher weaponsWitcher;
+        protected WeaponSwitcher weaponSwitcher;
         protected int currentWeaponIndex;
         /// <summary>
         /// Two weapon slots. EquipWeapon fills the first empty one, and once both are filled
@@ -75,7 +75,7 @@ namespace TeltaNix.Shooting.Character
         {
             health = GetComponent<Destroyable>();
             animator = GetComponentInChildren<Animator>();
-            weaponsWitcher = GetComponent<WeaponSwitcher>();
+            weaponSwitcher = GetComponent<WeaponSwitcher>();
 
             if (turretTransform != null) defaultTurretPos = turretTransform.localPosition;
 
@@ -230,9 +230,9 @@ namespace TeltaNix.Shooting.Character
             currentWeaponIndex = index;
             if (currentWeapon != null)
             {
-                if (weaponsWitcher != null)
+                if (weaponSwitcher != null)
                 {
-                    weaponsWitcher.SwitchWeapon(currentWeapon.weapon);
+                    weaponSwitcher.SwitchWeapon(currentWeapon.weapon);
                 }
 
                 currentWeapon.weapon.idleAnimation.Play(animator);
@@ -310,9 +310,9 @@ namespace TeltaNix.Shooting.Character
                 // The bullet ignores every collider on the shooter, so it cannot hit the character
                 // that fired it as it spawns.
                 Collider[] characterColliders = GetComponentsInChildren<Collider>();
-                foreach (var colliders in characterColliders)
+                foreach (var characterCollider in characterColliders)
                 {
-                    Physics.IgnoreCollision(bullet.GetComponent<Collider>(), colliders);
+                    Physics.IgnoreCollision(bullet.GetComponent<Collider>(), characterCollider);
                 }
                 bullet.velocity = currentWeapon.weapon.fireForce * fireTransform.forward;
             }
@@ -377,8 +377,8 @@ namespace TeltaNix.Shooting.Character
             // Tilts the horizontal direction by launchAngle around the horizontal axis
             // perpendicular to it.
             Vector3 RotationVec = Vector3.Cross(horizontalDirection, Vector3.up);
-            Quaternion angled2 = Quaternion.AngleAxis(launchAngle, RotationVec);
-            horizontalDirection = angled2 * horizontalDirection.normalized;
+            Quaternion tilt = Quaternion.AngleAxis(launchAngle, RotationVec);
+            horizontalDirection = tilt * horizontalDirection.normalized;
             horizontalDirection *= singleVelocity;
             return horizontalDirection;
         }

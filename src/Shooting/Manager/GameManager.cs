@@ -191,21 +191,21 @@ namespace TeltaNix.Shooting.Manager
             Character character = CharacterLibrary.instance.currentCharacter;
             if (character != null)
             {
-                PoseManager instance = Instantiate(character.playerPrefab);
-                if (instance != null)
+                PoseManager pose = Instantiate(character.playerPrefab);
+                if (pose != null)
                 {
-                    playerHealth = instance.GetComponent<Destroyable>();
+                    playerHealth = pose.GetComponent<Destroyable>();
                     if (playerHealth != null)
                     {
                         playerHealth.SetHealth(playerHealth.health);
                     }
-                    instance.transform.position = new Vector3(82f, 0f, -40f);
+                    pose.transform.position = new Vector3(82f, 0f, -40f);
                     if (minimap != null)
                     {
-                        minimap.m_Target = instance.gameObject;
+                        minimap.m_Target = pose.gameObject;
                     }
 
-                    player = instance.GetComponent<PlayerController>();
+                    player = pose.GetComponent<PlayerController>();
                     if (player != null)
                     {
                         player.EquipWeapon(WeaponLibrary.instance.currentWeapon.WeaponData, true);
@@ -347,8 +347,8 @@ namespace TeltaNix.Shooting.Manager
             enemyStruct.enemyPrefab = prefabs[prefabIndex];
             if (type != EnemyType.Vehicle)
             {
-                int weaponIndex2 = Tools.GaussRandom(stage / (stageList.Length / weapons.Length), weapons.Length, 2.5f);
-                enemyStruct.enemyWeapon = weapons[weaponIndex2];
+                int weaponIndex = Tools.GaussRandom(stage / (stageList.Length / weapons.Length), weapons.Length, 2.5f);
+                enemyStruct.enemyWeapon = weapons[weaponIndex];
             }
             // enemyFactor steps once every stageList.Length / 5 stages, with 5 as the count.
             enemyStruct.enemyFactor = Tools.GaussRandom(stage / (stageList.Length / 5), 5, 2.5f);
